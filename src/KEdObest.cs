@@ -335,7 +335,7 @@ namespace KEdObestBD
 
         /// <summary>
         /// Rebuilds the channel with the stored endpoint values and logs in again with the stored
-        /// login data. A failed login, meaning any nonzero return, is reported with the server's
+        /// login data. A failed login, meaning any nonzero return, is reported with the login's
         /// error text.
         /// </summary>
         private void InicializaServer()
@@ -349,13 +349,14 @@ namespace KEdObestBD
         }
 
         /// <summary>
-        /// Must be called before any other member. It replaces the channel without closing the
-        /// previous one.
+        /// Must be called before any other member. It aborts the previous channel, if any, and
+        /// replaces it.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null) ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IKEdObestWCF>(valueA, valueB).Channel;
 
         }
@@ -429,11 +430,11 @@ namespace KEdObestBD
             }
             catch (TimeoutException e)
             {
-                // A timeout returns 0 with the message in p_txtError. InicializaServer treats 0 as
-                // success, so after a timeout it goes on as if the login had worked.
+                // A timeout returns -1 with the message in p_txtError, so callers and
+                // InicializaServer see a failed login, as with any nonzero return.
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return -1;
             }
             catch (Exception e)
             {

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
 using Midas;
 using Xunit;
 
@@ -68,6 +70,13 @@ namespace KEdObestBD.Tests
             Assert.NotEqual(0, caller.ProgramLogin(new object[] { "ana", "" }, out object data, out string error));
             Assert.Equal("Usuario o clave vacios", error);
             Assert.Throws<COMException>(() => caller.ProgramLogin("ana", out data, out error));
+
+            // A login that times out is refused too. A new channel can't open within a zero operation timeout.
+            caller = Connected();
+            FieldInfo com = typeof(KEdObest).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance);
+            ((IContextChannel)com.GetValue(caller)).OperationTimeout = TimeSpan.Zero;
+            Assert.NotEqual(0, caller.ProgramLogin(new object[] { "ana", "clave" }, out data, out error));
+            Assert.NotEmpty(error);
         }
 
         [Fact]
