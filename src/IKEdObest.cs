@@ -11,7 +11,7 @@ namespace KEdObestBD
         /// <summary>
         /// Must be called before any other member to create the channel to the server.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
 
         #region Login
         /// <summary>

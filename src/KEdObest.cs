@@ -34,7 +34,7 @@ namespace KEdObestBD
         /// Endpoint arguments from the last Set_Appserver call, reused to rebuild the channel after
         /// a communication fault.
         /// </summary>
-        string g_valueA, g_valueB;
+        string g_host, g_port;
 
         /// <summary>
         /// Spanish text appended to timeout (and some communication) errors, so COM callers show
@@ -341,7 +341,7 @@ namespace KEdObestBD
         private void InicializaServer()
         {
             
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
             {
                 throw new COMException(g_Txterror);
@@ -352,12 +352,12 @@ namespace KEdObestBD
         /// Must be called before any other member. It aborts the previous channel, if any, and
         /// replaces it.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             if (com != null) ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<IKEdObestWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKEdObestWCF>(host, port).Channel;
 
         }
 
