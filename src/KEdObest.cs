@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using KactusDiscovery;
-using System.Net.NetworkInformation;
 using System.ServiceModel;
 using KEdObestBD.ServiceReference;
 
@@ -345,7 +344,7 @@ namespace KEdObestBD
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
             {
                 throw new COMException(g_Txterror);
-            };
+            }
         }
 
         /// <summary>
@@ -421,12 +420,7 @@ namespace KEdObestBD
             }
             catch (CommunicationException e)
             {
-                if (((IClientChannel)com).State != CommunicationState.Opened)
-                {
-                    throw new COMException(e.Message);
-                }
-                else throw new COMException(e.Message);
-
+                throw new COMException(e.Message);
             }
             catch (TimeoutException e)
             {
@@ -466,7 +460,7 @@ namespace KEdObestBD
                 object[] arraydataout;
                 int ret = com.Generic(md_pDataIN, out arraydataout);
 
-                pDataOUT = (object)arraydataout;
+                pDataOUT = arraydataout;
 
                 return ret;
             }
@@ -588,9 +582,7 @@ namespace KEdObestBD
 
                 object[] pDataINArray = (object[])pDataIN;
            
-                int ret = com.GenerarRMT(pDataINArray);
-
-                return ret;
+                return com.GenerarRMT(pDataINArray);
             }
             catch (FaultException e)
             {
